@@ -91,6 +91,8 @@ public class BagCon : MonoBehaviour
 
         getRoot.GetChild(0).GetChild(1).GetComponent<Image>().sprite = itemImages[item];
         getRoot.gameObject.SetActive(true);
+        // The item's gallery entry is unlocked by its sprite's name.
+        PlayerPrefs.SetInt("itemislock" + ItemPanelManager.instance.itemaddspriteglDic[itemImages[item].name], 1);
     }
 
     public void UpdateShow(int item)

@@ -48,6 +48,7 @@ public class CQTipPanelManager : MonoBehaviour {
             return;
         }
         nowleveltips = new List<string> ();
+        nowtipsCount = 0;
         for (int i = 0; i < 4; i++) {
             root.GetChild (i).gameObject.SetActive (false);
         }

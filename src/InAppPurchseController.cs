@@ -104,6 +104,7 @@ public class InAppPurchseController : IStoreListener
             var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
             apple.RestoreTransactions((result) => {
                 Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+                MessageBroker.Default.Publish(new PurchaseResult { id = "", result = result });
             });
         }
         else

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SceneInfo : ScriptableObject
+{
+    public int Level;
+    public GameObject prefab;
+}
