@@ -36,7 +36,7 @@ namespace UnityEngine
         {
             var go = (GameObject)obj;
             go.SetActive(false);
-            foreach (var b in SceneManager.Tree(go.transform).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (var b in SceneManager.Components(go.transform).OfType<MonoBehaviour>())
             {
                 b.destroyed = true;
                 b.Send("OnDestroy");
@@ -346,11 +346,14 @@ namespace UnityEngine.SceneManagement
 
         internal static IEnumerable<GameObject> Tree(Transform t) => t.children.ToList().SelectMany(Tree).Prepend(t.gameObject);
 
-        internal static IEnumerable<Component> AllComponents() => roots.ToList().SelectMany(Tree).SelectMany(g => g.components).ToList();
+        // The components of t's object and of all below it, taken before any callback can change them.
+        internal static List<Component> Components(Transform t) => Tree(t).SelectMany(g => g.components).ToList();
+
+        internal static IEnumerable<Component> AllComponents() => roots.ToList().SelectMany(Components).ToList();
 
         internal static void Refresh(Transform t)
         {
-            foreach (var b in Tree(t).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (var b in Components(t).OfType<MonoBehaviour>())
                 b.Refresh();
         }
 

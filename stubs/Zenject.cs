@@ -78,7 +78,7 @@ namespace Zenject
             prefab.SetActive(false);
             var copy = UnityEngine.Object.Instantiate(prefab, parent);
             prefab.SetActive(active);
-            foreach (var c in SceneManager.Tree(copy.transform).SelectMany(g => g.components))
+            foreach (var c in SceneManager.Components(copy.transform))
                 Inject(c);
             copy.SetActive(active);
             return copy;
