@@ -43,12 +43,12 @@ public class CQTipPanelManager : MonoBehaviour {
         UpdateNowLevelTip ();
     }
     private void UpdateNowLevelTip () {
+        nowtipsCount = 0;
         // Level 0 has no row, and tips[nowIndex - 1] would be out of range.
         if (lm.nowlevel == 0) {
             return;
         }
         nowleveltips = new List<string> ();
-        nowtipsCount = 0;
         for (int i = 0; i < 4; i++) {
             root.GetChild (i).gameObject.SetActive (false);
         }

@@ -49,6 +49,7 @@ public class PanelTests : SceneTest
         Assert.All(Enumerable.Range(1, 4), i => Assert.False(Shown(Tips + "Tip" + i)));
         Click(Level1 + "/Exit", "Canvas/Game/Win/Hint");
         Assert.False(Shown("Canvas/Game/Win/Tip"));
+        Assert.Equal(0, PlayerPrefs.GetInt("tipslevel4_0"));
     }
 
     [Fact]
