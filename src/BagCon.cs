@@ -222,12 +222,12 @@ public class BagCon : MonoBehaviour
             Resources.Load<GameObject>("NewBag/ITEM1"), bagRoot);
 
         // Indices 0 and 1 under the bag's parent draw both bars behind the other siblings.
-        var zb = Object.Instantiate(
+        var rightBar = Object.Instantiate(
             Resources.Load<GameObject>("NewBag/道具栏右"), bagRoot.parent).transform;
-        zb.SetSiblingIndex(0);
+        rightBar.SetSiblingIndex(0);
 
-        var yb = Object.Instantiate(
+        var leftBar = Object.Instantiate(
             Resources.Load<GameObject>("NewBag/道具栏左"), bagRoot.parent).transform;
-        yb.SetSiblingIndex(1);
+        leftBar.SetSiblingIndex(1);
     }
 }

@@ -55,22 +55,22 @@ public class CQTipPanelManager : MonoBehaviour {
         // tips[0] is level 1. A level beyond the table leaves every slot hidden.
         if (nowIndex <= tips.Count) {
             print (tips[nowIndex - 1]);
-            string[] tipsss = tips[nowIndex - 1].Split ('\t');
-            print (tipsss.Length);
+            string[] columns = tips[nowIndex - 1].Split ('\t');
+            print (columns.Length);
             // Column 0 of a row is skipped and hints are columns 1 onward, so "x\ta\tb" gives two
             // hints.
-            nowtipsCount = tipsss.Length - 1;
+            nowtipsCount = columns.Length - 1;
             for (int i = 0; i < nowtipsCount; i++) {
-                string thehao;
+                string title;
                 if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) {
-                    thehao = "提示\n";
+                    title = "提示\n";
                 } else if (Application.systemLanguage == SystemLanguage.Japanese) {
-                    thehao = "ヒント\n";
+                    title = "ヒント\n";
                 } else {
-                    thehao = "Tip\n";
+                    title = "Tip\n";
                 }
-                nowleveltips.Add (thehao + tipsss[i + 1]);
-                root.GetChild (i).GetChild (0).GetComponent<Text> ().text = thehao + tipsss[i + 1];
+                nowleveltips.Add (title + columns[i + 1]);
+                root.GetChild (i).GetChild (0).GetComponent<Text> ().text = title + columns[i + 1];
                 // Child 1 is the lock cover, hidden once the hint is unlocked.
                 if (PlayerPrefs.GetInt (savekey + nowIndex + "_" + i) == 1) {
                     root.GetChild (i).GetChild (1).gameObject.SetActive (false);

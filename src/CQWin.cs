@@ -3,7 +3,7 @@ using Zenject;
 using UniRx;
 public class CQWin : NodeCompleteAction {
     [Inject]
-    private SQLHandler _ch;
+    private SQLHandler _sh;
     [Inject]
     GameSceneManager gsm;
     bool isOk = false;

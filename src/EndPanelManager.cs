@@ -80,27 +80,27 @@ public class EndPanelManager : MonoBehaviour {
     public void Click (Transform tr) {
 
         SoundController.instance.PlaySoundEffect (SoundController.instance.acs[0], false);
-        // inde is zero-based. The ending key and the root child use inde + 1, while sprites and
-        // rows use inde.
-        int inde = int.Parse (tr.name);
-        print (inde);
-        print (PlayerPrefs.GetInt ("endislock" + (inde + 1)));
-        if (PlayerPrefs.GetInt ("endislock" + (inde + 1)) == 1) {
-            showRoot.GetChild (0).GetChild (0).GetComponent<Image> ().sprite = sprites[inde];
-            showRoot.GetChild (0).GetChild (1).GetComponent<Text> ().text = miaoshuList[inde].Split ('\t')[1];
+        // index is zero-based. The ending key and the root child use index + 1, while sprites and
+        // rows use index.
+        int index = int.Parse (tr.name);
+        print (index);
+        print (PlayerPrefs.GetInt ("endislock" + (index + 1)));
+        if (PlayerPrefs.GetInt ("endislock" + (index + 1)) == 1) {
+            showRoot.GetChild (0).GetChild (0).GetComponent<Image> ().sprite = sprites[index];
+            showRoot.GetChild (0).GetChild (1).GetComponent<Text> ().text = miaoshuList[index].Split ('\t')[1];
             showRoot.gameObject.SetActive (true);
-            PlayerPrefs.SetInt ("newendislock" + (inde + 1), 1);
-            root.GetChild (inde + 1).GetChild (2).gameObject.SetActive (false);
+            PlayerPrefs.SetInt ("newendislock" + (index + 1), 1);
+            root.GetChild (index + 1).GetChild (2).gameObject.SetActive (false);
         } else {
-            string thehao;
+            string title;
             if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) {
-                thehao = "提示:\n";
+                title = "提示:\n";
             } else if (Application.systemLanguage == SystemLanguage.Japanese) {
-                thehao = "ヒント:\n";
+                title = "ヒント:\n";
             } else {
-                thehao = "Tip:\n";
+                title = "Tip:\n";
             }
-            tipRoot.GetChild (1).GetChild (0).GetComponent<Text> ().text = thehao + miaoshuList[inde].Split ('\t')[2];
+            tipRoot.GetChild (1).GetChild (0).GetComponent<Text> ().text = title + miaoshuList[index].Split ('\t')[2];
             tipRoot.gameObject.SetActive (true);
         }
         // Re-checks new items after this ending may have been marked seen.
