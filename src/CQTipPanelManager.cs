@@ -78,7 +78,7 @@ public class CQTipPanelManager : MonoBehaviour {
                     // A locked cover is clickable only when the previous hint is unlocked, so
                     // hints open one at a time. The first cover keeps its prefab state.
                     if (i > 0) {
-                        if (PlayerPrefs.GetInt (savekey + nowIndex + "_" + (i - 1).ToString ()) == 0) {
+                        if (PlayerPrefs.GetInt (savekey + nowIndex + "_" + (i - 1)) == 0) {
                             root.GetChild (i).GetChild (1).GetComponent<Image> ().color = new Color (0.7f, 0.7f, 0.7f, 1f);
                             root.GetChild (i).GetChild (1).GetComponent<Image> ().raycastTarget = false;
                         } else {

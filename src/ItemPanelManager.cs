@@ -37,7 +37,6 @@ public class ItemPanelManager : MonoBehaviour
             for (int i = 1; i < temp.Length; i++)
             {
                 miaoshuList.Add(temp[i]);
-                temp[i].Split('\t');
             }
         }
         for (int i = 0; i < sprites.Length; i++)
@@ -96,9 +95,9 @@ public class ItemPanelManager : MonoBehaviour
     {
         SoundController.instance.PlaySoundEffect(SoundController.instance.acs[0], false);
         int n = int.Parse(tr.name);
-        showRoot.GetChild(0).GetChild(0).GetComponent<Image>().sprite = sprites[int.Parse(tr.name)];
-        showRoot.GetChild(0).GetChild(1).GetComponent<Text>().text = miaoshuList[int.Parse(tr.name)].Split('\t')[1];
-        PlayerPrefs.SetInt("newItemislock"+(n +1).ToString(), 1);
+        showRoot.GetChild(0).GetChild(0).GetComponent<Image>().sprite = sprites[n];
+        showRoot.GetChild(0).GetChild(1).GetComponent<Text>().text = miaoshuList[n].Split('\t')[1];
+        PlayerPrefs.SetInt("newItemislock"+(n +1), 1);
         root.GetChild(n + 1).GetChild(2).gameObject.SetActive(false);
         showRoot.gameObject.SetActive(true);
         cni.CheckNew();
