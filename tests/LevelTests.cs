@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 4: level select, playing a level, the bag, winning.
+// Level select, playing a level, the bag, winning.
 public class LevelTests : SceneTest
 {
     [Fact]

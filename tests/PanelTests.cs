@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5 to 9: hints, the endings and items galleries, the rating prompt, remove ads.
+// Hints, the endings and items galleries, the rating prompt, remove ads.
 public class PanelTests : SceneTest
 {
     const string Feedback = "Canvas/Feedback/";
